@@ -50,8 +50,8 @@ namespace simple_todolist
 		private System.Windows.Forms.MenuItem menuItem11;
 
 		private System.ComponentModel.IContainer components;
-		private element data;								//	データ格納先
-		private Settings setting;							//	設定格納先
+		private element data = new element();				//	データ格納先
+		private Settings setting = new Settings();			//	設定格納先
 		private DataGridTableStyle ts;						//	DataGridのフォーマット用
 		private Size size;									//	ウィンドウサイズ
 		DataGrid.HitTestInfo last_hti = null;				//	ポップアップさせるセルの選定用

@@ -1,0 +1,105 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace simple_todolist
+{
+	/// <summary>
+	/// Form1 をプログラムと同じ組み立てで動かすテスト
+	/// </summary>
+	public class Form1Tests : IDisposable
+	{
+		private string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());	//	作業フォルダ
+
+		public Form1Tests()
+		{
+			Directory.CreateDirectory(dir);
+			Environment.CurrentDirectory = dir;
+		}
+
+		public void Dispose()
+		{
+			Environment.CurrentDirectory = Path.GetTempPath();
+			Directory.Delete(dir, true);
+		}
+
+		//	フォームを作って表示
+		private static Form1 start()
+		{
+			Form1 form = new Form1();
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		//	非公開フィールド
+		private static T get<T>(Form1 form, string name)
+		{
+			return (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		//	メニューをクリック
+		private static void click(Form1 form, string name)
+		{
+			get<MenuItem>(form, name).PerformClick();
+			Application.DoEvents();
+		}
+
+		[Fact]
+		public void StartRestoresTasksAndSettings()
+		{
+			element saved = new element();
+			saved.ele.Rows.Add(new object[] {false, 0, "買い物", 2, 1});
+			saved.WriteXml("data.config");
+			File.WriteAllText("setting.config", "<Settings><size><Width>500</Width><Height>300</Height></size><opacity_mode>true</opacity_mode><topmost>true</topmost><priority>false</priority><dow>true</dow></Settings>");
+
+			Form1 form = start();
+			DataTable ele = get<element>(form, "data").ele;
+			Assert.Equal("買い物", ele.Rows[0]["text"]);
+			Assert.Equal(2, ele.Rows[0]["dow"]);
+			Assert.Equal(0.8, form.Opacity, 2);
+			Assert.True(form.TopMost);
+			Assert.False(get<MenuItem>(form, "menuItem9").Checked);
+			form.Dispose();
+		}
+
+		[Fact]
+		public void QuitSavesTasksAndSettings()
+		{
+			Form1 form = start();
+			get<element>(form, "data").ele.Rows.Add(new object[] {true, 1, "掃除", 4, 0});
+			click(form, "menuItem8");
+			click(form, "menuItem11");
+			click(form, "menuItem4");
+
+			Form1 next = start();
+			DataRow row = get<element>(next, "data").ele.Rows[0];
+			Assert.Equal(new object[] {true, 1, "掃除", 4, 0}, row.ItemArray);
+			Assert.True(next.TopMost);
+			Assert.False(get<MenuItem>(next, "menuItem11").Checked);
+			next.Dispose();
+		}
+
+		[Fact]
+		public void ComboColumnShowsTextAndWritesChosenValue()
+		{
+			Form1 form = start();
+			DataTable ele = get<element>(form, "data").ele;
+			ele.Rows.Add(new object[] {false, 1, "電話", 0, 2});
+			DataGrid grid = get<DataGrid>(form, "dataGrid1");
+			DataGridColumnStyle condition = grid.TableStyles[0].GridColumnStyles["condition"];
+			Assert.Equal("待機中", condition.GetType().GetMethod("GetColumnValueAtRow", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(condition, new object[] {grid.BindingContext[grid.DataSource], 0}));
+
+			grid.CurrentCell = new DataGridCell(0, 2);
+			ComboBox combo = null;
+			foreach(Control c in grid.Controls)	if(c is ComboBox && c.Visible)	combo = (ComboBox)c;
+			combo.SelectedValue = 3;
+			grid.CurrentCell = new DataGridCell(0, 3);
+			Assert.Equal(3, ele.Rows[0]["condition"]);
+			form.Dispose();
+		}
+	}
+}
