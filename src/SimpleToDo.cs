@@ -422,11 +422,11 @@ namespace simple_todolist
 		/// </summary>
 		private void onclosing(object sender, CancelEventArgs e)
 		{
-			//	データ
-			data.WriteXml("data.config");
 			//	設定
 			this.Focus();
 			this.dataGrid1.BindingContext[this.data.ele.DefaultView, ""].EndCurrentEdit();
+			//	データ
+			data.WriteXml("data.config");
 			setting.size = this.size;
 			setting.opacity_mode = this.menuItem7.Checked;
 			setting.topmost = this.menuItem8.Checked;

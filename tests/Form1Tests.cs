@@ -84,6 +84,21 @@ namespace simple_todolist
 		}
 
 		[Fact]
+		public void QuitSavesTaskStillBeingAdded()
+		{
+			Form1 form = start();
+			DataGrid grid = get<DataGrid>(form, "dataGrid1");
+			CurrencyManager manager = (CurrencyManager)grid.BindingContext[grid.DataSource];
+			manager.AddNew();
+			((DataRowView)manager.Current)["text"] = "洗濯";
+			//	Application.Run の外では Mono が Closing を二度送るので、最初の onclosing が書いたものを読む
+			string written = null;
+			form.Closing += delegate { if(written == null)	written = File.ReadAllText("data.config"); };
+			click(form, "menuItem4");
+			Assert.Contains("洗濯", written);
+		}
+
+		[Fact]
 		public void ComboColumnShowsTextAndWritesChosenValue()
 		{
 			Form1 form = start();
