@@ -277,6 +277,28 @@ namespace simple_todolist
 		}
 
 		/// <summary>
+		/// リサイズ
+		/// </summary>
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			//	テーブルスタイルの設定前と最小化中は調整しない
+			if(ts == null || this.WindowState == System.Windows.Forms.FormWindowState.Minimized)
+			{
+				return;
+			}
+			size = this.Size;
+			//	説明欄の幅 = グリッドの幅 - 行ヘッダ - 他の欄 - 縦スクロールバー
+			int width = this.dataGrid1.ClientSize.Width - ts.RowHeaderWidth;
+			foreach(DataGridColumnStyle cs in ts.GridColumnStyles)
+			{
+				if(cs.MappingName != "text")	width -= cs.Width;
+			}
+			if(this.dataGrid1.VertScrollBar_Visible)	width -= SystemInformation.VerticalScrollBarWidth;
+			ts.GridColumnStyles["text"].Width = width;
+		}
+
+		/// <summary>
 		/// フォーム初期化
 		/// </summary>
 		private void Form1_Load(object sender, System.EventArgs e)

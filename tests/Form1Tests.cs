@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -96,6 +97,25 @@ namespace simple_todolist
 			form.Closing += delegate { if(written == null)	written = File.ReadAllText("data.config"); };
 			click(form, "menuItem4");
 			Assert.Contains("洗濯", written);
+		}
+
+		[Fact]
+		public void ResizeKeepsSizeAndFitsDescription()
+		{
+			Form1 form = start();
+			form.WindowState = FormWindowState.Normal;
+			form.Size = new Size(600, 300);
+			Application.DoEvents();
+			Assert.Equal(form.Size, get<Size>(form, "size"));
+			DataGrid grid = get<DataGrid>(form, "dataGrid1");
+			GridColumnStylesCollection columns = grid.TableStyles[0].GridColumnStyles;
+			int width = grid.TableStyles[0].RowHeaderWidth;
+			foreach(DataGridColumnStyle column in columns)	width += column.Width;
+			Assert.Equal(grid.ClientSize.Width, width);
+			int text = columns["text"].Width;
+			click(form, "menuItem9");
+			Assert.Equal(text + 30, columns["text"].Width);
+			form.Dispose();
 		}
 
 		[Fact]
