@@ -119,6 +119,101 @@ namespace simple_todolist
 		}
 
 		[Fact]
+		public void DayMenusListTodayThenAll()
+		{
+			Form1 form = start();
+			DataTable ele = get<element>(form, "data").ele;
+			int today = ((int)DateTime.Now.DayOfWeek + 6) % 7;
+			ele.Rows.Add(new object[] {false, 2, "今日", today, 4});
+			ele.Rows.Add(new object[] {false, 2, "明日", (today + 1) % 7, 4});
+			click(form, "menuItem1");
+			Assert.Equal(1, ele.DefaultView.Count);
+			Assert.Equal("今日", ele.DefaultView[0]["text"]);
+			Assert.True(get<Settings>(form, "setting").display_mode);
+			click(form, "menuItem2");
+			Assert.Equal(2, ele.DefaultView.Count);
+			Assert.False(get<Settings>(form, "setting").display_mode);
+			form.Dispose();
+		}
+
+		[Fact]
+		public void MenusToggleOpacityTopMostAndColumns()
+		{
+			Form1 form = start();
+			GridColumnStylesCollection columns = get<DataGrid>(form, "dataGrid1").TableStyles[0].GridColumnStyles;
+			click(form, "menuItem7");
+			Assert.Equal(0.8, form.Opacity, 2);
+			click(form, "menuItem7");
+			Assert.Equal(1.0, form.Opacity, 2);
+			click(form, "menuItem8");
+			Assert.True(form.TopMost);
+			click(form, "menuItem8");
+			Assert.False(form.TopMost);
+			click(form, "menuItem9");
+			click(form, "menuItem11");
+			Assert.Equal(0, columns["priority"].Width);
+			Assert.Equal(0, columns["dow"].Width);
+			click(form, "menuItem9");
+			click(form, "menuItem11");
+			Assert.Equal(40, columns["priority"].Width);
+			Assert.Equal(50, columns["dow"].Width);
+			form.Dispose();
+		}
+
+		[Fact]
+		public void TrayMenuShowsAndHidesAndCountsUrgentTasks()
+		{
+			//	起動直後と同じ最小化のまま「表示」を押す
+			Form1 form = new Form1();
+			DataTable ele = get<element>(form, "data").ele;
+			ele.Rows.Add(new object[] {true, 0, "会議", 0, 0});
+			ele.Rows.Add(new object[] {false, 1, "資料", 0, 0});
+			ele.Rows.Add(new object[] {false, 1, "返信", 0, 0});
+			MenuItem show = get<MenuItem>(form, "menuItem3");
+			click(form, "menuItem3");
+			Assert.True(form.Visible);
+			Assert.Equal("隠す", show.Text);
+			Assert.Equal("SimpleToDoList" + Environment.NewLine + " - 優先度が\"最高\"のタスクが1件あります。" + Environment.NewLine + " - 優先度が\"高\"のタスクが2件あります。", get<NotifyIcon>(form, "notifyIcon1").Text);
+			click(form, "menuItem3");
+			Assert.False(form.Visible);
+			Assert.Equal("表示", show.Text);
+			form.Dispose();
+		}
+
+		[Fact]
+		public void TrayClickCountsUnfinishedUrgentTasks()
+		{
+			Form1 form = start();
+			DataTable ele = get<element>(form, "data").ele;
+			ele.Rows.Add(new object[] {true, 0, "会議", 0, 0});
+			ele.Rows.Add(new object[] {false, 0, "資料", 0, 0});
+			ele.Rows.Add(new object[] {true, 1, "返信", 0, 0});
+			typeof(Form1).GetMethod("notify_click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] {null, EventArgs.Empty});
+			Assert.Equal("SimpleToDoList" + Environment.NewLine + " - 優先度が\"最高\"のタスクが1件あります。", get<NotifyIcon>(form, "notifyIcon1").Text);
+			form.Dispose();
+		}
+
+		[Fact]
+		public void TooltipHoldsWholeDescription()
+		{
+			Form1 form = start();
+			DataTable ele = get<element>(form, "data").ele;
+			string text = "長い説明".PadRight(120, '.');
+			ele.Rows.Add(new object[] {false, 2, "短い", 0, 4});
+			ele.Rows.Add(new object[] {false, 2, text, 0, 4});
+			DataGrid grid = get<DataGrid>(form, "dataGrid1");
+			MethodInfo mousemove = typeof(Form1).GetMethod("mousemove", BindingFlags.NonPublic | BindingFlags.Instance);
+			for(int row = 0; row < 2; row++)
+			{
+				Rectangle cell = grid.GetCellBounds(row, 3);
+				Cursor.Position = grid.PointToScreen(new Point(cell.X + 5, cell.Y + cell.Height / 2));
+				mousemove.Invoke(form, new object[] {grid, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0)});
+			}
+			Assert.Equal(text, get<ToolTip>(form, "toolTip1").GetToolTip(grid));
+			form.Dispose();
+		}
+
+		[Fact]
 		public void ComboColumnShowsTextAndWritesChosenValue()
 		{
 			Form1 form = start();
