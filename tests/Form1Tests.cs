@@ -127,8 +127,7 @@ namespace simple_todolist
 			ele.Rows.Add(new object[] {false, 2, "今日", today, 4});
 			ele.Rows.Add(new object[] {false, 2, "明日", (today + 1) % 7, 4});
 			click(form, "menuItem1");
-			Assert.Equal(1, ele.DefaultView.Count);
-			Assert.Equal("今日", ele.DefaultView[0]["text"]);
+			Assert.Equal("今日", ((DataRowView)Assert.Single(ele.DefaultView))["text"]);
 			Assert.True(get<Settings>(form, "setting").display_mode);
 			click(form, "menuItem2");
 			Assert.Equal(2, ele.DefaultView.Count);
