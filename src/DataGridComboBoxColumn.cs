@@ -11,11 +11,9 @@ namespace simple_todolist
 	public class DataGridComboBoxColumn : DataGridTextBoxColumn
 	{
 		private ComboBox combo;								//	編集用コンボボックス
-		private DataView list;								//	選択肢
 
 		public DataGridComboBoxColumn(DataView list, string displayMember, string valueMember)
 		{
-			this.list = list;
 			combo = new ComboBox();
 			combo.DropDownStyle = ComboBoxStyle.DropDownList;
 			combo.DataSource = list;
@@ -29,7 +27,7 @@ namespace simple_todolist
 		protected override object GetColumnValueAtRow(CurrencyManager source, int rowNum)
 		{
 			object value = base.GetColumnValueAtRow(source, rowNum);
-			foreach(DataRowView row in list)
+			foreach(DataRowView row in (DataView)combo.DataSource)
 			{
 				if(row[combo.ValueMember].Equals(value))	return row[combo.DisplayMember];
 			}
