@@ -649,7 +649,7 @@ namespace simple_todolist
 						ts.RowHeaderWidth = 15;
 						StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 						//	文字列の横幅を確認
-						string disp_str = ((DataRowView)((CurrencyManager)this.dataGrid1.BindingContext[(DataView)this.dataGrid1.DataSource]).List[hti.Row]).Row[2].ToString();
+						string disp_str = ((DataRowView)((CurrencyManager)this.dataGrid1.BindingContext[this.dataGrid1.DataSource]).List[hti.Row]).Row[2].ToString();
 						float width  = (g.MeasureString(disp_str, this.dataGrid1.Font, this.dataGrid1.Width , sf)).Width;
 						//	文字列の横幅がセルの横幅より長ければツールチップ表示
 						if((int)width + 4 > ts.GridColumnStyles["text"].Width)
@@ -723,12 +723,12 @@ namespace simple_todolist
 			if(this.menuItem9.Checked)
 			{
 				this.menuItem9.Checked = false;
-				((DataGridTableStyle)this.dataGrid1.TableStyles[0]).GridColumnStyles[1].Width = 0;
+				this.dataGrid1.TableStyles[0].GridColumnStyles[1].Width = 0;
 			}
 			else
 			{
 				this.menuItem9.Checked = true;
-				((DataGridTableStyle)this.dataGrid1.TableStyles[0]).GridColumnStyles[1].Width = 40;
+				this.dataGrid1.TableStyles[0].GridColumnStyles[1].Width = 40;
 			}
 			OnResize(new EventArgs());	//	行高さの自動調整を実行
 		}
@@ -739,12 +739,12 @@ namespace simple_todolist
 			if(this.menuItem11.Checked)
 			{
 				this.menuItem11.Checked = false;
-				((DataGridTableStyle)this.dataGrid1.TableStyles[0]).GridColumnStyles[4].Width = 0;
+				this.dataGrid1.TableStyles[0].GridColumnStyles[4].Width = 0;
 			}
 			else
 			{
 				this.menuItem11.Checked = true;
-				((DataGridTableStyle)this.dataGrid1.TableStyles[0]).GridColumnStyles[4].Width = 50;
+				this.dataGrid1.TableStyles[0].GridColumnStyles[4].Width = 50;
 			}
 			OnResize(new EventArgs());	//	行高さの自動調整を実行
 		}
