@@ -688,8 +688,8 @@ namespace simple_todolist
 			if(this.menuItem9.Checked)
 			{
 				DataView dv = (DataView)this.dataGrid1.DataSource;
-				int rowN1 = dv.Table.Select("priority = '" + 0 + "' AND check = False").Length;
-				int rowN2 = dv.Table.Select("priority = '" + 1 + "' AND check = False").Length;
+				int rowN1 = dv.Table.Select("priority = '0' AND check = False").Length;
+				int rowN2 = dv.Table.Select("priority = '1' AND check = False").Length;
 				if(rowN1 != 0)
 				{
 					System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
