@@ -330,8 +330,7 @@ namespace simple_todolist
 			dcCheck.Width = 20;
 			ts.GridColumnStyles.Add(dcCheck);
 			// 行追加時の初期値設定
-			DataColumn Check = data.ele.Columns["check"];
-			Check.DefaultValue = false;
+			data.ele.Columns["check"].DefaultValue = false;
 
 			// 優先度欄
 			DataTable combo1 = new DataTable("ComboBox");
